@@ -171,4 +171,53 @@ public class Setup : Installer.EntityBase<Setup> {
     }
 }
 
+[System.CodeDom.Compiler.GeneratedCodeAttribute("System.Xml", "4.0.30319.233")]
+[System.SerializableAttribute()]
+[System.ComponentModel.DesignerCategoryAttribute("code")]
+[System.Xml.Serialization.XmlTypeAttribute(AnonymousType=true)]
+[System.Xml.Serialization.XmlRootAttribute(Namespace="", IsNullable=false)]
+public class InstallerConfig : Installer.EntityBase<InstallerConfig> {
+    
+    private string installerNameField;
+    
+    private System.Collections.Generic.List<Component> thirdPartsComponentsField;
+    
+    private System.Collections.Generic.List<Setup> platformSetupsField;
+
+    public InstallerConfig() {
+        this.installerNameField = string.Empty;
+        this.thirdPartsComponentsField = new System.Collections.Generic.List<Component>();
+        this.platformSetupsField = new System.Collections.Generic.List<Setup>();
+    }
+    
+    public string InstallerName {
+        get {
+            return this.installerNameField;
+        }
+        set {
+            this.installerNameField = value;
+        }
+    }
+    
+    [System.Xml.Serialization.XmlArrayItemAttribute("Component", IsNullable=false)]
+    public System.Collections.Generic.List<Component> ThirdPartsComponents {
+        get {
+            return this.thirdPartsComponentsField;
+        }
+        set {
+            this.thirdPartsComponentsField = value;
+        }
+    }
+    
+    [System.Xml.Serialization.XmlArrayItemAttribute("Setup", IsNullable=false)]
+    public System.Collections.Generic.List<Setup> PlatformSetups {
+        get {
+            return this.platformSetupsField;
+        }
+        set {
+            this.platformSetupsField = value;
+        }
+    }
+}
+
 }

@@ -165,6 +165,7 @@ namespace Installer
             this.tsvFlashComponents.TabIndex = 13;
             this.tsvFlashComponents.TriStateStyleProperty = System.TriStateTreeViewNew.TriStateStyles.Standard;
             this.tsvFlashComponents.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.tsvFlashComponents_AfterCheck);
+            this.tsvFlashComponents.AfterCheck += new System.Windows.Forms.TreeViewEventHandler(this.Controls_Changed);
             // 
             // tabPackagesDownloaded
             // 

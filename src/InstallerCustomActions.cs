@@ -1438,7 +1438,7 @@ namespace Installer
         //+++++++++++++++++++++++++++++++++++++++++++++++++++++
         // AUXILLIARY COMMUNICATION CODE
         //+++++++++++++++++++++++++++++++++++++++++++++++++++++
-        public event NotifyGuiEventHandler NotifyGuiEvent;
+        public event DownloadManager.NotifyGuiEventHandler NotifyGuiEvent;
         
         public void FireNotifyGuiEventBackupDelete(string actionInfo)
         {
