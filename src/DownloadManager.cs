@@ -358,7 +358,7 @@ namespace Installer
 
         private static bool IsPathInsideFolder(string path, string baseDir)
         {
-            string fullBase = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "." : baseDir).TrimEnd('\\', '/') + "\\";
+            string fullBase = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "." : baseDir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(path);
             return fullPath.StartsWith(fullBase, StringComparison.OrdinalIgnoreCase);
         }

@@ -255,7 +255,7 @@ namespace Installer
                 string destFileName = _DirectoryPath + "\\" + FileName;
 
                 //Corretiamo il nome del file con spazi
-                destFileName = destFileName.Replace("/", " ").Replace("%20", " ");
+                destFileName = destFileName.Replace("%20", " ");
 
                 if (!IsPathInsideFolder(destFileName, _DirectoryPath))
                 {
@@ -274,7 +274,7 @@ namespace Installer
                     string PrefixBackupDirName = DownloadManager.dtStartOperationDownload.ToString("yyyyMMdd_HHmmss");
                     string bkpDirName = string.Format("{0}\\{1}_Bkp", _DirectoryPath, PrefixBackupDirName);
                     string destFileNameBkp = bkpDirName + "\\" + FileName;
-                    destFileNameBkp = destFileNameBkp.Replace("/", " ").Replace("%20", " ");
+                    destFileNameBkp = destFileNameBkp.Replace("%20", " ");
                     if ((destFileName.Contains("Setup_Tools") || destFileName.Contains("InstallerComponents.xml")) &&
                         !destFileName.Contains("ThirdPartsComponents"))
                     {
@@ -304,7 +304,7 @@ namespace Installer
         
         private static bool IsPathInsideFolder(string path, string baseDir)
         {
-            string fullBase = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "." : baseDir).TrimEnd('\\', '/') + "\\";
+            string fullBase = Path.GetFullPath(string.IsNullOrEmpty(baseDir) ? "." : baseDir).TrimEnd('\\', '/') + Path.DirectorySeparatorChar;
             string fullPath = Path.GetFullPath(path);
             return fullPath.StartsWith(fullBase, StringComparison.OrdinalIgnoreCase);
         }
