@@ -57,12 +57,12 @@ namespace Installer
             // columnBackup
             // 
             this.columnBackup.Text = "Backup";
-            this.columnBackup.Width = 330;
+            this.columnBackup.Width = 360;
             // 
             // columnSize
             // 
             this.columnSize.Text = "Size";
-            this.columnSize.Width = 170;
+            this.columnSize.Width = 140;
             // 
             // btnDelete
             // 
