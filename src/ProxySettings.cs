@@ -7,7 +7,7 @@ namespace Installer
     /// </summary>
     public class ProxySettings
     {
-        const string PROXY_REGISTRY_KEY = @"SOFTWARE\Braroro Elvovia Flash Installer\Proxy";
+        static readonly string PROXY_REGISTRY_KEY = @"SOFTWARE\" + InstallerCustomActions.INS_REGISTRY_SUBKEY_PRODUCT_INFO + @"\Proxy";
 
         public string Host;
         public int Port;

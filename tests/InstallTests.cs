@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
 
@@ -54,6 +55,27 @@ namespace Installer.Tests
                 setup.bInstall = true;
             }
             return ca;
+        }
+
+        [Fact]
+        public void TickingASetupInTheLauncherMarksItAndInstallIsEnabledOnlyWhileSomethingIsTicked()
+        {
+            using (Form_Main form = new Form_Main())
+            {
+                form.Show();
+                TreeView tree = (TreeView)form.Controls.Find("tsvFlashComponents", true)[0];
+                Button install = (Button)form.Controls.Find("btnNext", true)[0];
+                Assert.Equal(new[] { "Flash Applications", "Flash Workstation" }, tree.Nodes.Cast<TreeNode>().Select(n => n.Text));
+
+                TreeNode node = tree.Nodes[0];
+                node.Checked = true;
+                Assert.True(((InstallerSetup)node.Tag).bInstall);
+                Assert.True(install.Enabled);
+
+                node.Checked = false;
+                Assert.False(((InstallerSetup)node.Tag).bInstall);
+                Assert.False(install.Enabled);
+            }
         }
 
         [Fact]
