@@ -86,10 +86,9 @@ namespace Installer
 
                     // href=\"lorem/ipsum/013-091.pdf#page=28/29
                     string strFromHrefToEnd = hrefTag.Substring(hrefTag.IndexOf("href=") + 6, hrefTag.Length - (hrefTag.IndexOf("href=") + 6));
-                    // Skips "href=" plus one quote character, then cuts at the last double quote
-                    // in the rest of the tag. So href must be written exactly as href=" in lower
-                    // case, and be double-quoted with no later quotes in the tag.
-                    string foundValue = strFromHrefToEnd.Substring(0, strFromHrefToEnd.LastIndexOf('"'));
+                    // The value is the pattern's HRef group, so the link may be written in any
+                    // case, with spaces around '=', and with double, single or no quotes.
+                    string foundValue = hrefValue;
 
                     // The filter is tested on the raw href, before the base URL is added.
                     if (matchFilters.IsMatch(foundValue))

@@ -114,6 +114,7 @@ namespace Installer
                    proxyform.PS.UserName,
                    proxyform.PS.Password,
                    proxyform.PS.Domain);
+                proxyform.Dispose();
             }
             else
             {
@@ -124,6 +125,12 @@ namespace Installer
        
         public void Start_ThreadLoadPackagesList()
         {
+            //A list load still running keeps its worker
+            if (_workerThread != null && _workerThread.IsBusy)
+            {
+                return;
+            }
+
             //First of all create a background worker
             _workerThread = new BackgroundWorker();
 
@@ -310,6 +317,10 @@ namespace Installer
 
             foreach (PackageFileDownload pp in _ListAvailablePackages)
             {
+                if (!pp.bDownloadSelected)
+                {
+                    continue;
+                }
                 try
                 {
                     string strPackageDownloadUrl = pp.strHREF;
@@ -412,7 +423,8 @@ namespace Installer
                         {
                             if (pp.bDownloadSelected)
                             {
-                                if (pp.myThread.ThreadState == ThreadState.Unstarted)
+                                // A package whose setup failed in Download has no thread and counts as done.
+                                if (pp.myThread != null && pp.myThread.ThreadState == ThreadState.Unstarted)
                                 {
                                     //WE STARTED THREAD ONLY IF IT IS UNSTARTED
                                     if (!pp.fileDownloadMan._IsStarted)

@@ -285,6 +285,12 @@ namespace Installer
 
                         File.Move(destFileName, destFileNameBkp);
                         DownloadAndWrite(destFileName);
+                        if (!_IsDownloadSuccessful)
+                        {
+                            //Download fallito: ripristino il file precedente
+                            File.Delete(destFileName);
+                            File.Move(destFileNameBkp, destFileName);
+                        }
 
                         StartDownload_ManageToolsFileDuplicate(destFileName, bkpDirName, destFileNameBkp);
                     }
@@ -330,11 +336,11 @@ namespace Installer
         /// Downloads a stream
         /// </summary>
         /// <param name="stream">the stream to download</param>
-        /// <param name="lTotalLenght">the length of the stream</param>
+        /// <param name="lTotalLenght">the length of the stream, -1 when the server does not declare it</param>
         /// <returns></returns>
         public byte[] ReadFully(Stream stream, long lTotalLenght)
         {
-            byte[] buffer = new byte[lTotalLenght];
+            byte[] buffer = new byte[lTotalLenght < 0 ? DEF_BUFFER : lTotalLenght];
 
             int offset = 0; //Offset
             int iMaxTryRetry = 3;
@@ -376,7 +382,7 @@ namespace Installer
                 read = stream.Read(buffer, offset, buffer.Length - offset);
             }
 
-            if (offset == lTotalLenght)
+            if (offset == lTotalLenght || lTotalLenght < 0)
             {
                 byte[] buffer_exe = new byte[offset];
 

@@ -246,12 +246,18 @@ namespace Installer
         {
             if (e.ColumnIndex == 0)
             {
-                // A new CheckBox is created and added to the list view every time column 0 is
-                // drawn, and a new Click handler is attached each time; the last one stored in the
-                // header Tag is the one listViewFiles_ItemChecked updates.
-                CheckBox cb = new CheckBox();
-                // The header checkbox state lives in _bColumnHeaderChecked so it survives each
-                // redraw, since the control is rebuilt on every paint of this column.
+                // The CheckBox is created, with its Click handler, and placed on the list view the
+                // first time column 0 is drawn, and kept in the header Tag, which
+                // listViewFiles_ItemChecked updates; later paints reuse it.
+                CheckBox cb = e.Header.Tag as CheckBox;
+                bool bNewCheckBox = cb == null;
+                if (bNewCheckBox)
+                {
+                    cb = new CheckBox();
+                    cb.Click += new EventHandler(listViewFiles_ColumnHeaderCheckboxClick);
+                }
+                // The header checkbox state lives in _bColumnHeaderChecked, which the header click
+                // and listViewFiles_ItemChecked keep up to date, and is applied on each paint.
                 cb.Checked = _bColumnHeaderChecked;
                 cb.Text = "";
                 cb.Visible = true;
@@ -259,17 +265,19 @@ namespace Installer
                 listViewFiles.SuspendLayout();
                 e.DrawBackground();
 
-                cb.BackColor = Color.Transparent;
-                cb.UseVisualStyleBackColor = true;
-                cb.SetBounds(e.Bounds.X - 3, e.Bounds.Y - 3, cb.GetPreferredSize(new Size(e.Bounds.Width, e.Bounds.Height)).Width - 3, cb.GetPreferredSize(new Size(e.Bounds.Width, e.Bounds.Height)).Height - 3);
-                cb.Size = new Size(e.Bounds.Width - 3, e.Bounds.Height - 3);
-                cb.Location = new Point(3, 0);
-                listViewFiles.Controls.Add(cb);
-                cb.Show();
-                cb.BringToFront();
+                if (bNewCheckBox)
+                {
+                    cb.BackColor = Color.Transparent;
+                    cb.UseVisualStyleBackColor = true;
+                    cb.SetBounds(e.Bounds.X - 3, e.Bounds.Y - 3, cb.GetPreferredSize(new Size(e.Bounds.Width, e.Bounds.Height)).Width - 3, cb.GetPreferredSize(new Size(e.Bounds.Width, e.Bounds.Height)).Height - 3);
+                    cb.Size = new Size(e.Bounds.Width - 3, e.Bounds.Height - 3);
+                    cb.Location = new Point(3, 0);
+                    listViewFiles.Controls.Add(cb);
+                    cb.Show();
+                    cb.BringToFront();
+                }
                 e.DrawText(TextFormatFlags.VerticalCenter);
                 e.Header.Tag = cb;
-                cb.Click += new EventHandler(listViewFiles_ColumnHeaderCheckboxClick);
                 listViewFiles.ResumeLayout(true);
             }
             else
@@ -338,6 +346,7 @@ namespace Installer
                     break;
                 }
             }
+            _bColumnHeaderChecked = bAll;
             if (bAll)
             {
                 // Columns[0].Tag stays null until the header has been drawn at least once, so the

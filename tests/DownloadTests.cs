@@ -1,11 +1,15 @@
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
+using System.Drawing;
 using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
+using System.Text;
 using System.Threading;
+using System.Windows.Forms;
 using Xunit;
 
 namespace Installer.Tests
@@ -53,6 +57,7 @@ namespace Installer.Tests
     public class DownloadTests : IClassFixture<DownloadCenterFixture>
     {
         private DownloadCenterFixture _center;
+        private string _strBaseUrl;
         private List<GenericTaskActionElement> _events = new List<GenericTaskActionElement>();
         private AutoResetEvent _finished = new AutoResetEvent(false);
 
@@ -62,11 +67,42 @@ namespace Installer.Tests
         }
 
         /// <summary>
-        /// Loads the list as Form_Main does (Load button), into a manager that downloads to
-        /// strTargetDir.
+        /// A download center on loopback that answers every request with body, sent chunked, so
+        /// with no declared length.
         /// </summary>
-        private DownloadManager Load(string strTargetDir)
+        private static HttpListener ServeChunked(byte[] body, out string strBaseUrl)
         {
+            TcpListener free = new TcpListener(IPAddress.Loopback, 0);
+            free.Start();
+            strBaseUrl = string.Format("http://127.0.0.1:{0}/FlashPackages/", ((IPEndPoint)free.LocalEndpoint).Port);
+            free.Stop();
+            HttpListener listener = new HttpListener();
+            listener.Prefixes.Add(strBaseUrl);
+            listener.Start();
+            ThreadPool.QueueUserWorkItem(state =>
+            {
+                try
+                {
+                    while (true)
+                    {
+                        HttpListenerResponse response = listener.GetContext().Response;
+                        response.SendChunked = true;
+                        response.OutputStream.Write(body, 0, body.Length);
+                        response.Close();
+                    }
+                }
+                catch (Exception) { } // closed
+            });
+            return listener;
+        }
+
+        /// <summary>
+        /// Loads the list as Form_Main does (Load button), from the stand-in or from strBaseUrl,
+        /// into a manager that downloads to strTargetDir.
+        /// </summary>
+        private DownloadManager Load(string strTargetDir, string strBaseUrl = null)
+        {
+            _strBaseUrl = strBaseUrl ?? _center.BaseUrl;
             DownloadManager dm = new DownloadManager(string.Empty, strTargetDir + Path.DirectorySeparatorChar);
             dm.NotifyGuiEvent += (sender, e) =>
             {
@@ -79,7 +115,7 @@ namespace Installer.Tests
                     _finished.Set();
                 }
             };
-            dm.SetReferences(_center.BaseUrl + DownloadManager.DEFAULT_INDEX);
+            dm.SetReferences(_strBaseUrl + DownloadManager.DEFAULT_INDEX);
             dm.Start_ThreadLoadPackagesList();
             Assert.True(_finished.WaitOne(30000));
             return dm;
@@ -89,11 +125,11 @@ namespace Installer.Tests
         {
             foreach (string strRelPath in arrRelPaths)
             {
-                PackageFileDownload pfd = dm._ListAvailablePackages.FirstOrDefault(p => p.strHREF == _center.BaseUrl + strRelPath);
+                PackageFileDownload pfd = dm._ListAvailablePackages.FirstOrDefault(p => p.strHREF == _strBaseUrl + strRelPath);
                 if (pfd == null)
                 {
                     pfd = new PackageFileDownload();
-                    pfd.strHREF = _center.BaseUrl + strRelPath;
+                    pfd.strHREF = _strBaseUrl + strRelPath;
                     dm._ListAvailablePackages.Add(pfd);
                 }
                 pfd.bDownloadSelected = true;
@@ -111,6 +147,17 @@ namespace Installer.Tests
                                  "FlashSetupWorkstation/Setup_v2.0.1.msi", "ThirdPartsComponents/x86/Runtime_x86.msu",
                                  "ThirdPartsComponents/x64/Runtime_x64.msu" },
                          dm._ListAvailablePackages.Select(p => p.strHREF.Replace(_center.BaseUrl, string.Empty)));
+        }
+
+        [Fact]
+        public void LoadReadsLinksInSingleQuotesOrWithout()
+        {
+            string strBaseUrl;
+            using (ServeChunked(Encoding.ASCII.GetBytes("<a href='A/a.msi'>a</a> <a href=c.exe>c</a>"), out strBaseUrl))
+            {
+                DownloadManager dm = Load(TestEnv.NewTempDir(), strBaseUrl);
+                Assert.Equal(new[] { "A/a.msi", "c.exe" }, dm._ListAvailablePackages.Select(p => p.strHREF.Replace(strBaseUrl, string.Empty)));
+            }
         }
 
         [Fact]
@@ -134,6 +181,19 @@ namespace Installer.Tests
         }
 
         [Fact]
+        public void AFileSentWithoutDeclaredLengthIsWrittenWhole()
+        {
+            byte[] content = Encoding.ASCII.GetBytes(string.Concat(Enumerable.Repeat("0123456789", 10000)));
+            string strTargetDir = TestEnv.NewTempDir();
+            string strBaseUrl;
+            using (ServeChunked(content, out strBaseUrl))
+            {
+                Download(Load(strTargetDir, strBaseUrl), "FlashSetup/Setup_v1.10.0.msi");
+            }
+            Assert.Equal(content, File.ReadAllBytes(Path.Combine(strTargetDir, "FlashSetup/Setup_v1.10.0.msi")));
+        }
+
+        [Fact]
         public void AnExistingComponentsFileIsBackedUpAndTheBackupDroppedWhenTheNewOneIsTheSame()
         {
             string strTargetDir = TestEnv.NewTempDir();
@@ -151,6 +211,39 @@ namespace Installer.Tests
             Download(dm, "InstallerComponents.xml");
             Assert.Equal(strBackup, Directory.GetDirectories(strTargetDir, "*_Bkp").Single());
             Assert.True(File.Exists(strComponents));
+        }
+
+        [Fact]
+        public void AnExistingComponentsFileStaysWhenItsNewDownloadFails()
+        {
+            string strTargetDir = TestEnv.NewTempDir();
+            string strComponents = Path.Combine(strTargetDir, "Missing", "InstallerComponents.xml");
+            Directory.CreateDirectory(Path.GetDirectoryName(strComponents));
+            File.WriteAllText(strComponents, "<InstallerConfig />");
+
+            Download(Load(strTargetDir), "Missing/InstallerComponents.xml");
+            Assert.Equal("<InstallerConfig />", File.ReadAllText(strComponents));
+            Assert.Contains(_events, e => e.MyObject is FileDownloadManager && e.ActionInfo == "ERROR");
+        }
+
+        [Fact]
+        public void TheHeaderBoxIsOneControlHoweverOftenTheHeaderIsPainted()
+        {
+            TestEnv.NewWorkingDir(false);
+            using (Form_Main form = new Form_Main())
+            {
+                form.Show();
+                ListView files = (ListView)form.Controls.Find("listViewFiles", true)[0];
+                using (Graphics graphics = files.CreateGraphics())
+                {
+                    for (int i = 0; i < 5; i++)
+                    {
+                        typeof(ListView).GetMethod("OnDrawColumnHeader", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(files, new object[] {
+                            new DrawListViewColumnHeaderEventArgs(graphics, new Rectangle(0, 0, 20, 20), 0, files.Columns[0], ListViewItemStates.Default, files.ForeColor, files.BackColor, files.Font) });
+                    }
+                }
+                Assert.Single(files.Controls.OfType<CheckBox>());
+            }
         }
     }
 }
