@@ -511,7 +511,8 @@ namespace Installer
 
         /// <summary>
         /// Copies recursively and overwrites existing files. Each file sends one progress tick. A
-        /// failure in a subfolder is logged there, and copying of the remaining siblings goes on.
+        /// failure in a subfolder is logged there, copying of the remaining siblings goes on, and
+        /// the result is false.
         /// </summary>
         public bool CopyDirectory(string strPathOrigin, string strPathDestination, string strForFireEvent)
         {
@@ -542,7 +543,10 @@ namespace Installer
                     foreach (string strDirName in Directory.GetDirectories(strPathOrigin))
                     {
                         string destdir = Path.Combine(strPathDestination, Path.GetFileName(strDirName));
-                        CopyDirectory(strDirName, destdir, strForFireEvent);
+                        if (!CopyDirectory(strDirName, destdir, strForFireEvent))
+                        {
+                            bRet = false;
+                        }
                     }
                 }
             }
@@ -592,11 +596,9 @@ namespace Installer
                             FireNotifyGuiEventBackupDelete("Please delete old backups using Backup Manager");
                             frmBkpManager.ShowDialog();
                         }
+                        frmBkpManager.Dispose();
 
                     }
-
-                    //Set Backup Directory in Registry before use it!
-                    SetBackupDirInRegistry(strBackupDir, strRegistrySubkeyProductInfo);
 
                     Log("---------------------------------------------------------------------------------------");
                     //Backup Files
@@ -625,7 +627,10 @@ namespace Installer
                                     {
                                         string strDirectoryTo = strBackupDir + "\\" + strDirectory;
                                         Log(string.Format("Backup Directory From: {0} To: {1}", strDirectoryFrom, strDirectoryTo));
-                                        CopyDirectory(strDirectoryFrom, strDirectoryTo, "Backup:");
+                                        if (!CopyDirectory(strDirectoryFrom, strDirectoryTo, "Backup:"))
+                                        {
+                                            bRet = false;
+                                        }
                                     }
                                     else
                                     {
@@ -651,6 +656,9 @@ namespace Installer
                         //delete files **************************************************************************************
                         if (bRet)
                         {
+                            //Set Backup Directory in Registry before use it, once the backup is done!
+                            SetBackupDirInRegistry(strBackupDir, strRegistrySubkeyProductInfo);
+
                             #region delete files
                             
                             //delete directory
@@ -1099,8 +1107,8 @@ namespace Installer
                 {
                     string strExePath = Path.GetDirectoryName(strPathFileSetupPackage) + "\\";
                     string strPackageNameTemp = Path.GetFileNameWithoutExtension(strPathFileSetupPackage);
-                    //"Setup_v3.1.5" --> search second "_"
-                    int iStartIndexVersion = strPackageNameTemp.IndexOf("_v") + "_v".Length;
+                    //"Setup_v3.1.5" --> after "_v", else as GetMaxVersionPart after the last "_"
+                    int iStartIndexVersion = strPackageNameTemp.IndexOf("_v") >= 0 ? strPackageNameTemp.IndexOf("_v") + "_v".Length : strPackageNameTemp.LastIndexOf("_") + "_".Length;
                     string strVersion = strPackageNameTemp.Substring(iStartIndexVersion, strPackageNameTemp.Length-iStartIndexVersion);
             
                     // A match needs both the same version and the same install source folder,
@@ -1137,7 +1145,8 @@ namespace Installer
             bool bSafeToLaunchTask = true;
             InstallationType iInstallationType = InstallationType.Unknown;
             // Backup runs only for registered products that are not already at this version. A
-            // failed backup (not enough disk space) stops the package from launching.
+            // failed backup (not enough disk space, or a file that could not be copied) stops the
+            // package from launching.
             if(setup.RegistrySubkeyProductInfo != string.Empty && !bSetupAlreadyInstalled)
             {
                 bSafeToLaunchTask = BackupBeforeNewInstall(setup.RegistrySubkeyProductInfo, setup.PrefixBackupDirName,
@@ -1230,9 +1239,9 @@ namespace Installer
             }
             else
             {
-                // bSafeToLaunchTask is false only when BackupBeforeNewInstall returned false, and
-                // that happens only in the insufficient-space case, which is why the message talks
-                // about disk space.
+                // bSafeToLaunchTask is false only when BackupBeforeNewInstall returned false: in the
+                // insufficient-space case, which the message talks about, or when a file could not
+                // be copied into the backup, which the log tells.
                 string strMessageInsufficientSpace = string.Format("{0} - Setup Package not launched", setup.Decription);
                 Log("###ERROR: " + strMessageInsufficientSpace);
 

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Windows.Forms;
@@ -130,6 +132,34 @@ namespace Installer.Tests
 
                     Assert.Equal(new[] { string.Format("msiexec /i Setup_v1.10.0.msi /qb+ ALLUSERS=1 TARGETDIR={0} | {1}", strTargetDir, Path.Combine(_strProgramDir, "FlashSetup")) },
                                  File.ReadAllLines(_strStubLog));
+                }
+                finally
+                {
+                    uninstall.DeleteSubKeyTree(PRODUCT_KEY);
+                }
+            }
+        }
+
+        [Fact]
+        public void AnUpdateWhoseBackupCannotCopyAFileDeletesNothing()
+        {
+            string strTargetDir = TestEnv.NewTempDir() + "/";
+            Directory.CreateDirectory(strTargetDir + "Bin/Sub");
+            File.WriteAllText(strTargetDir + "Bin/app.dll", "app");
+            // A socket that a running service keeps can't be copied, like a locked file on Windows.
+            Process.Start("python3", string.Format("-c \"import socket; socket.socket(socket.AF_UNIX).bind('{0}Bin/Sub/service.sock')\"", strTargetDir)).WaitForExit();
+
+            using (RegistryKey uninstall = OpenUninstallKey())
+            {
+                using (RegistryKey product = uninstall.CreateSubKey(PRODUCT_KEY))
+                {
+                    product.SetValue("TargetDir", strTargetDir);
+                }
+                try
+                {
+                    InstallerCustomActions.InstallationType type = InstallerCustomActions.InstallationType.Unknown;
+                    Assert.False(new InstallerCustomActions().BackupBeforeNewInstall(PRODUCT_KEY, "APPS", new List<string> { "Bin" }, new List<string> { "Bin" }, ref type));
+                    Assert.True(File.Exists(strTargetDir + "Bin/app.dll"));
                 }
                 finally
                 {
