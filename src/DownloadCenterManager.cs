@@ -30,8 +30,7 @@ namespace Installer
                 {
                     throw new ArgumentException("Please specify a url.");
                 }
-                string result = _url.Substring(0, _url.LastIndexOf("/"));
-                return result;
+                return _url.Substring(0, _url.LastIndexOf("/"));
             }
         }
         #endregion
@@ -65,12 +64,7 @@ namespace Installer
             if (webPage != string.Empty)
             {
 
-                string hrefTag = string.Empty;
                 string hrefValue = string.Empty;
-
-                string foundUrl = string.Empty;
-
-                string foundFileName = string.Empty;
 
                 Regex foundHrefs = new Regex(_findAllHrefsPattern, RegexOptions.Compiled | RegexOptions.IgnoreCase);
 
@@ -79,24 +73,17 @@ namespace Installer
 
                 foreach (Match match in matches)
                 {
-                    int groupCount = match.Groups.Count;
-                    hrefTag = match.Groups[0].Value;
-                    hrefValue = match.Groups[2].Value;
-                    string hrefTitle = match.Groups[3].Value;
-
-                    // href=\"lorem/ipsum/013-091.pdf#page=28/29
-                    string strFromHrefToEnd = hrefTag.Substring(hrefTag.IndexOf("href=") + 6, hrefTag.Length - (hrefTag.IndexOf("href=") + 6));
                     // The value is the pattern's HRef group, so the link may be written in any
                     // case, with spaces around '=', and with double, single or no quotes.
-                    string foundValue = hrefValue;
+                    hrefValue = match.Groups[2].Value;
 
                     // The filter is tested on the raw href, before the base URL is added.
-                    if (matchFilters.IsMatch(foundValue))
+                    if (matchFilters.IsMatch(hrefValue))
                     {
                         PackageFileDownload p = new PackageFileDownload();
 
                         // Every href is joined to TopLevelUrl as if it were relative.
-                        p.strHREF = this.TopLevelUrl + "/" + foundValue;
+                        p.strHREF = this.TopLevelUrl + "/" + hrefValue;
                         p.bDownloadSelected = false;
 
                         string strExecAssemblyFile = Path.GetFileName(System.Reflection.Assembly.GetExecutingAssembly().Location);
