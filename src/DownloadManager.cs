@@ -344,7 +344,7 @@ namespace Installer
                     pp.fileDownloadMan = new FileDownloadManager(strPackageDownloadUrl, strNewFileDownloadFolder, _proxy);
                     pp.fileDownloadMan.FireGuiEventDownloadStarting += new FileDownloadManager._delDownloadStarting(download_DownloadStarting);
                     pp.fileDownloadMan.FireGuiEventDownloadProgress += new FileDownloadManager._delDownloadProgress(download_DownloadProgress);
-                    pp.fileDownloadMan.FireGuiEventDownloadAttempt += new FileDownloadManager._delDownloadProgress(download_DownloadAttempt);
+                    pp.fileDownloadMan.FireGuiEventDownloadAttempt += new FileDownloadManager._delDownloadAttempt(download_DownloadAttempt);
                     pp.fileDownloadMan.FireGuiEventDownloadCompleted += new FileDownloadManager._delDownloadCompleted(download_DownloadCompleted);
 
                     ThreadStart dStart = new ThreadStart(pp.fileDownloadMan.StartDownload);

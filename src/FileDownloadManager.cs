@@ -28,7 +28,7 @@ namespace Installer
 
         public event _delDownloadStarting FireGuiEventDownloadStarting;
         public event _delDownloadProgress FireGuiEventDownloadProgress;
-        public event _delDownloadProgress FireGuiEventDownloadAttempt;
+        public event _delDownloadAttempt FireGuiEventDownloadAttempt;
         public event _delDownloadCompleted FireGuiEventDownloadCompleted;
 
         //the buffer size to read at a time         
