@@ -182,33 +182,33 @@ namespace Installer
             var imageNoCheck = Properties.Resources.NoCheck.ToBitmap();
             var imageEqual = Properties.Resources.Equal.ToBitmap();
             var imageArrow = Properties.Resources.RedArrowRight.ToBitmap();
-            ImageList List = new ImageList();
-            List.Images.Add(imageNoCheck);
-            List.Images.Add(imageEqual);
-            List.Images.Add(imageArrow);
+            ImageList imageList = new ImageList();
+            imageList.Images.Add(imageNoCheck);
+            imageList.Images.Add(imageEqual);
+            imageList.Images.Add(imageArrow);
 
-            listViewFiles.SmallImageList = List;
+            listViewFiles.SmallImageList = imageList;
         }
 
         private void PopulateFilesList()
         {
             listViewFiles.Items.Clear();
-            foreach( PackageFileDownload pdf in _dm._ListAvailablePackages)
+            foreach( PackageFileDownload pfd in _dm._ListAvailablePackages)
             {
                 //title col
                 ListViewItem itm = new ListViewItem();
-                itm.Tag = pdf;
+                itm.Tag = pfd;
                 itm.ImageIndex = 0;
                 //name col
-                ListViewItem.ListViewSubItem col1 = new ListViewItem.ListViewSubItem();
+                ListViewItem.ListViewSubItem colName = new ListViewItem.ListViewSubItem();
                 string sName = string.Empty;
                 // Builds a short display name from the last path segments of the link: for
                 // ".../pkg/x64/setup.msi" it shows "pkg/x64/setup.msi", otherwise two segments
                 // such as "pkg/setup.msi".
-                string[] sNameArray = pdf.strHREF.Split('/');
+                string[] sNameArray = pfd.strHREF.Split('/');
                 if (sNameArray.Count() >= 3)
                 {
-                    if (pdf.strHREF.Contains("/x86/") || pdf.strHREF.Contains("/x64/"))
+                    if (pfd.strHREF.Contains("/x86/") || pfd.strHREF.Contains("/x64/"))
                     {
                         sName = sNameArray[sNameArray.Count() - 3] + "/" + sNameArray[sNameArray.Count() - 2] + "/" + sNameArray[sNameArray.Count() - 1];
                     }
@@ -218,7 +218,7 @@ namespace Installer
                     }
                     else
                     {
-                        sName = Path.GetFileName(pdf.strHREF);
+                        sName = Path.GetFileName(pfd.strHREF);
                     }
                 }
                 else if( sNameArray.Count() >= 2)
@@ -227,16 +227,16 @@ namespace Installer
                 }
                 else
                 {
-                    sName = Path.GetFileName(pdf.strHREF);    
+                    sName = Path.GetFileName(pfd.strHREF);    
                 }
-                col1.Text = sName;
-                col1.Tag = pdf;
+                colName.Text = sName;
+                colName.Tag = pfd;
                 //status col
-                ListViewItem.ListViewSubItem col3 = new ListViewItem.ListViewSubItem();
-                col3.Text = "---";
+                ListViewItem.ListViewSubItem colStatus = new ListViewItem.ListViewSubItem();
+                colStatus.Text = "---";
                 //add
-                itm.SubItems.Add(col1);
-                itm.SubItems.Add(col3);
+                itm.SubItems.Add(colName);
+                itm.SubItems.Add(colStatus);
                 listViewFiles.Items.Add(itm);
             }
             listViewFiles.Refresh();
@@ -297,9 +297,9 @@ namespace Installer
             {
                 listViewFiles.Items[iList].Checked = cb.Checked;
             }
-            foreach(PackageFileDownload pdf in _dm._ListAvailablePackages)
+            foreach(PackageFileDownload pfd in _dm._ListAvailablePackages)
             {
-                pdf.bDownloadSelected = cb.Checked;
+                pfd.bDownloadSelected = cb.Checked;
             }
             _bColumnHeaderChecked = cb.Checked;
             _bManageColumnHeaderClick = false;
@@ -328,10 +328,10 @@ namespace Installer
             // Matches by reference, so only the PackageFileDownload instance stored in the item's
             // Tag counts; a copy with equal content would not be found and its selection would not
             // be updated.
-            PackageFileDownload pdf = _dm._ListAvailablePackages.FirstOrDefault(ii => ii == e.Item.Tag);
-            if (pdf != null)
+            PackageFileDownload pfd = _dm._ListAvailablePackages.FirstOrDefault(ii => ii == e.Item.Tag);
+            if (pfd != null)
             {
-                pdf.bDownloadSelected = e.Item.Checked;
+                pfd.bDownloadSelected = e.Item.Checked;
             }
 
             // With an empty list the loop never runs and bAll stays true, so the header checkbox
