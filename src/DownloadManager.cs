@@ -90,7 +90,7 @@ namespace Installer
         /// <param name="strPackagesSourceUrl"></param>
         public void SetReferences(string strPackagesSourceUrl)
         {
-            _strPackagesSourceUrl = strPackagesSourceUrl.Trim(new char[] { ' ', '*','.','(',')' }); ;
+            _strPackagesSourceUrl = strPackagesSourceUrl.Trim(new char[] { ' ', '*','.','(',')' });
         }
 
 

@@ -108,8 +108,7 @@ namespace Installer
         public string CheckProductLaunched()
         {
             string strPackagesDir = string.Empty;
-            string strProduct = CheckProductLaunched(out strPackagesDir);
-            return strProduct;
+            return CheckProductLaunched(out strPackagesDir);
         }
 
         /// <summary>
@@ -475,7 +474,6 @@ namespace Installer
                     string strDirectoryFrom = strDirRoot + strDirectory;
                     if (Directory.Exists(strDirectoryFrom))
                     {
-                        string strDirectoryTo = strBkpDir + "\\" + strDirectory;
                         GetDimAndStep(strDirectoryFrom, ref lDim, ref iStep);
                     }
                 }
@@ -770,7 +768,6 @@ namespace Installer
         public int GetMaxVersionPart(string strPath, string strPrefix, string strExt, int iPart, bool bFilterFileStartingWithUnderscore)
         {
             // Returns -1 when no file matches strFilter, or when every match was skipped.
-            int iRetVer = -1;
             int iVersion = -1;
 
             string strFilter = string.Format("{0}*{1}",strPrefix,strExt);
@@ -819,9 +816,7 @@ namespace Installer
                     
             }
 
-            iRetVer = iVersion;
-
-            return iRetVer;
+            return iVersion;
         }
 
         // search for setup archive, search to file with max version
@@ -1161,8 +1156,7 @@ namespace Installer
 
                 FireNotifyGuiEventPackageStep(strStepFireEvent);
                 //Check if COREMIZAR setup exist
-                string strLocation2 = Assembly.GetAssembly(GetType()).Location;
-                string startupPath = Path.GetDirectoryName(strLocation2);
+                string startupPath = Path.GetDirectoryName(strLocation);
                 string dirSetupLoc = startupPath  + "\\" + setup.RelativeDirectory;  
                 if (Directory.Exists(dirSetupLoc))
                 {
