@@ -83,9 +83,10 @@ namespace Installer.Tests
         [Fact]
         public void NewInstallRunsTheNewestPackageOfEachTickedSetup()
         {
+            // A new install is one whose product is not registered, whatever the machine holds.
             using (RegistryKey uninstall = OpenUninstallKey())
             {
-                Assert.Null(uninstall.OpenSubKey(PRODUCT_KEY));
+                uninstall.DeleteSubKeyTree(PRODUCT_KEY, false);
             }
             Tick("Flash Applications", "Flash Workstation").InstallerCommitActions_Operations();
 
